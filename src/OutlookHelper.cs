@@ -22,7 +22,7 @@ namespace CurrentOutlookMeetings
 			List<CalendarEntry> myMeetings = new List<CalendarEntry>();
 
 			// Create the Outlook session.
-			oApp = (Application) Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("0006F03A-0000-0000-C000-000000000046")));
+			oApp = new Application();
 			// Get the calendar folder.
 			defaultCalendar = oApp.Session.GetDefaultFolder(OlDefaultFolders.olFolderCalendar) as Folder;
 			
