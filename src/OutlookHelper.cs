@@ -59,8 +59,8 @@ namespace CurrentOutlookMeetings
 		}
 
 		/// <summary>
-		/// Returns null rather than an empty collection when nothing matches or Outlook throws, so
-		/// callers must check for null.
+		/// Returns null rather than an empty collection when nothing matches, so callers must check
+		/// for null; an error from Outlook is passed on to the caller.
 		/// </summary>
 		private Items GetCurrentMeetings(Outlook.Folder folder, int allowedMinutesUntilStart)
 		{
@@ -94,7 +94,7 @@ namespace CurrentOutlookMeetings
 			}
 			catch
 			{
-				return null;
+				throw;
 			}
 
 		}
