@@ -36,12 +36,6 @@ namespace CurrentOutlookMeetings
 					if(appointmentItem.Start == new DateTime(4501, 1, 1) || appointmentItem.End == new DateTime(4501, 1, 1))
 						continue;
 
-					string title = appointmentItem.Subject;
-					DateTime startTime = appointmentItem.Start;
-					DateTime endTime = appointmentItem.End;
-					string body = appointmentItem.Body;
-					List<string> urls = ExtractsUrls(appointmentItem.Body ?? "");
-
 					// Subject and Body can be null, so each falls back to an empty string for the
 					// JSON output.
 					CalendarEntry nextMeeting = new CalendarEntry {Title = appointmentItem.Subject ?? "",
